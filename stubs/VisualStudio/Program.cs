@@ -1,0 +1,81 @@
+// Stand-in for Visual Studio 2010, the host program: loads the add-in as Visual Studio does from an .AddIn file,
+// runs one command or build, then prints the Build pane's and the Task List's entries.
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using EnvDTE;
+using EnvDTE80;
+using Extensibility;
+
+namespace VisualStudio
+{
+	public static class Program
+	{
+		[STAThread]
+		static void Main(string[] args)
+		{
+			Console.Write(Run(args));
+		}
+
+		public static string Run(params string[] args)
+		{
+			DTE2 dte = new DTE2();
+			OutputWindow outputWindow = new OutputWindow();
+			OutputWindowPane buildPane = new OutputWindowPane { Guid = "{1BD8A850-02D1-11D1-BEE7-00A0C913D1F8}" };
+			TaskList taskList = new TaskList();
+			outputWindow.OutputWindowPanes.Add(buildPane);
+			dte.Windows.Add(Constants.vsWindowKindOutput, new Window { Object = outputWindow });
+			dte.Windows.Add("{4A9B7E51-AA16-11D0-A8C5-00A0C921A4D2}", new Window { Object = taskList });
+
+			AddIn addIn = new AddIn { ProgID = "JSLint.VS2010.Connect" };
+			object connect = Assembly.LoadFrom(Path.Combine(Path.GetDirectoryName(typeof(Program).Assembly.Location), "JSLint.VS2010.dll")).CreateInstance(addIn.ProgID);
+			Array custom = new object[0];
+			((IDTExtensibility2)connect).OnConnection(dte, ext_ConnectMode.ext_cm_Startup, addIn, ref custom);
+
+			string[] names = args.Skip(1).ToArray();
+			string output = "";
+			if (args[0].StartsWith("Build"))
+			{
+				foreach (string dir in names)
+					dte.Solution.Projects.Add(NewProject(dir, Directory.GetFiles(dir)));
+				bool solution = args[0] == "Build";
+				dte.Events.BuildEvents.Build(solution ? vsBuildScope.vsBuildScopeSolution : vsBuildScope.vsBuildScopeProject, dte.Solution.Projects.Take(solution ? names.Length : 1));
+			}
+			else
+			{
+				bool fragment = args[0] == "JSLintFragment";
+				Project project = NewProject("", fragment ? names.Take(1).ToArray() : names);
+				dte.ToolWindows.Add("{3AE79031-E1BC-11D0-8F78-00A0C9110057}", new UIHierarchy { SelectedItems = project.ProjectItems.Select(item => new UIHierarchyItem { Name = item.Name, Object = item }).ToArray() });
+				if (fragment)
+				{
+					int first = int.Parse(names[1]);
+					string text = string.Join("\n", File.ReadAllLines(names[0]).Skip(first - 1).Take(int.Parse(names[2]) - first + 1));
+					dte.ActiveDocument = new Document { ProjectItem = project.ProjectItems[0], TextDocument = new TextDocument { Selection = new TextSelection { Text = text } } };
+				}
+
+				// Only a registered command is asked for its status, and only an enabled one runs.
+				string command = addIn.ProgID + "." + args[0];
+				vsCommandStatus status = 0;
+				object none = null;
+				bool handled = false;
+				if (dte.Commands.Exists(c => c.Name == command))
+					((IDTCommandTarget)connect).QueryStatus(command, vsCommandStatusTextWanted.vsCommandStatusTextWantedNone, ref status, ref none);
+				output = command + ": " + status + "\n";
+				if (status.HasFlag(vsCommandStatus.vsCommandStatusEnabled))
+					((IDTCommandTarget)connect).Exec(command, vsCommandExecOption.vsCommandExecOptionDoDefault, ref none, ref none, ref handled);
+				if (Application.OpenForms.Count > 0)
+					Application.Run(Application.OpenForms[0]);
+			}
+			return output + "Build pane:\n" + string.Concat(buildPane.Select(entry => entry + "\n")) + "Task List:\n" + string.Concat(taskList.TaskItems.Select(entry => entry + "\n"));
+		}
+
+		static Project NewProject(string uniqueName, string[] files)
+		{
+			Project project = new Project { UniqueName = uniqueName };
+			project.ProjectItems.AddRange(files.Select(file => new ProjectItem { Name = Path.GetFileName(file), FileNames = new[] { Path.GetFullPath(file) } }));
+			return project;
+		}
+	}
+}

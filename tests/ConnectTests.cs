@@ -1,0 +1,64 @@
+using System;
+using System.IO;
+using JSLint.VS2010;
+using VisualStudio;
+using Xunit;
+
+// Each test runs the add-in through the stand-in host, as Visual Studio joins it.
+public class ConnectTests
+{
+	static readonly string Dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+
+	static string Write(string name, string text)
+	{
+		string path = Path.Combine(Dir, name);
+		Directory.CreateDirectory(Path.GetDirectoryName(path));
+		File.WriteAllText(path, text);
+		return path;
+	}
+
+	[Fact]
+	public void FileCommandReportsEachFilesErrorsAndAnExceptionAtLine0()
+	{
+		string a = Write("a.js", "var a = 1\n"), b = Write("b.js", "\"use strict\";\nvar b = a == 1;\n"), missing = Path.Combine(Dir, "no.js");
+		string output = Program.Run("JSLintFile", a, b, missing);
+		Assert.Contains(a + "(1): JSLint: Expected ';' and instead saw '(end)'.\tvar a = 1\n", output);
+		Assert.Contains(b + "(2): JSLint: Expected '===' and instead saw '=='.\tvar b = a == 1;\n", output);
+		Assert.Contains("\n(0): JSLint: Could not find file \"" + missing + "\"\t\nTask List:", output);
+	}
+
+	[Fact]
+	public void OptionsChooseTheListAndTheJSLintOptionsOfTheNextRun()
+	{
+		string file = Write("sloppy.js", "var f = function () {\n    return 1;\n};\n");
+		Options.Current.Warnings = false;
+		try
+		{
+			Assert.EndsWith("Build pane:\nTask List:\n" + file + "(2): JSLint: Missing 'use strict' statement.\t    return 1;\n", Program.Run("JSLintFile", file));
+			Options.Current.JSLintOptions.Sloppy = true;
+			Assert.DoesNotContain("JSLint:", Program.Run("JSLintFile", file));
+		}
+		finally
+		{
+			Options.Current.Warnings = true;
+			Options.Current.JSLintOptions.Sloppy = false;
+		}
+	}
+
+	[Fact]
+	public void FileCommandRunsOnlyWhenEverySelectedItemIsJs()
+	{
+		string js = Write("c.js", "var c = 1\n"), text = Write("notes.txt", "var t = 1\n");
+		string hidden = "JSLint.VS2010.Connect.JSLintFile: vsCommandStatusSupported, vsCommandStatusInvisible\nBuild pane:\nTask List:\n";
+		Assert.Equal(hidden, Program.Run("JSLintFile", text));
+		Assert.Equal(hidden, Program.Run("JSLintFile", js, text));
+	}
+
+	[Fact]
+	public void ParseKeepsAnotherLineWholeAtLine0()
+	{
+		JSLintError error = JSLintError.Parse("x.js(1, 1) Object expected\r");
+		Assert.Equal(0, error.Line);
+		Assert.Equal("x.js(1, 1) Object expected", error.Message);
+	}
+}
