@@ -129,9 +129,9 @@ namespace JSLint.VS2010
 				IEnumerable<JSLintError> output = analyzer.AnalyzeScript(fragment);
 				foreach (JSLintError error in output)
 				{
-					// Errors are numbered from the start of the fragment, so the document start
-					// line is added to map them back into the file.
-					WriteError(error.Evidence, error.Line + ActiveTextDocument.StartPoint.Line, error.Message, _dte2.ActiveDocument.ProjectItem.FileNames[0]);
+					// Errors are numbered from 1 at the fragment's first line, so the selection's top
+					// line less one is added to map them back into the file.
+					WriteError(error.Evidence, error.Line + ActiveTextDocument.Selection.TopPoint.Line - 1, error.Message, _dte2.ActiveDocument.ProjectItem.FileNames[0]);
 				}
 			}
 			catch (Exception e)

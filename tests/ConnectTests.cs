@@ -46,12 +46,20 @@ public class ConnectTests
 	}
 
 	[Fact]
-	public void FileCommandRunsOnlyWhenEverySelectedItemIsJs()
+	public void FragmentErrorsAreReportedAtTheirFileLines()
+	{
+		string file = Write("fragment.js", "\"use strict\";\nvar a;\nvar b;\nb = a == 1;\n");
+		Assert.Contains(file + "(4): JSLint: Expected '===' and instead saw '=='.\tb = a == 1;\n", Program.Run("JSLintFragment", file, "3", "4"));
+	}
+
+	[Fact]
+	public void CommandsRunOnlyForJsSelectionsAndSelectedText()
 	{
 		string js = Write("c.js", "var c = 1\n"), text = Write("notes.txt", "var t = 1\n");
 		string hidden = "JSLint.VS2010.Connect.JSLintFile: vsCommandStatusSupported, vsCommandStatusInvisible\nBuild pane:\nTask List:\n";
 		Assert.Equal(hidden, Program.Run("JSLintFile", text));
 		Assert.Equal(hidden, Program.Run("JSLintFile", js, text));
+		Assert.Equal("JSLint.VS2010.Connect.JSLintFragment: vsCommandStatusSupported, vsCommandStatusInvisible\nBuild pane:\nTask List:\n", Program.Run("JSLintFragment", js, "2", "1"));
 	}
 
 	[Fact]

@@ -42,9 +42,9 @@ namespace EnvDTE
 	public class Solution { public Projects Projects = new Projects(); }
 	public class Project { public string UniqueName; public ProjectItems ProjectItems = new ProjectItems(); }
 	public class ProjectItem { public string Name; public string[] FileNames; public short FileCount { get { return (short)FileNames.Length; } } }
-	public class TextDocument { public TextPoint StartPoint = new TextPoint { Line = 1 }; public TextSelection Selection; }
-	public class TextPoint { public int Line; }
-	public class TextSelection { public string Text; }
+	public class TextDocument { public TextSelection Selection; }
+	public class TextSelection { public string Text; public VirtualPoint TopPoint; }
+	public class VirtualPoint { public int Line; }
 	public class UIHierarchy { public object SelectedItems; }
 	public class UIHierarchyItem { public string Name; public object Object; }
 	public class Window { public object Object; }

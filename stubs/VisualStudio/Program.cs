@@ -52,7 +52,7 @@ namespace VisualStudio
 				{
 					int first = int.Parse(names[1]);
 					string text = string.Join("\n", File.ReadAllLines(names[0]).Skip(first - 1).Take(int.Parse(names[2]) - first + 1));
-					dte.ActiveDocument = new Document { ProjectItem = project.ProjectItems[0], TextDocument = new TextDocument { Selection = new TextSelection { Text = text } } };
+					dte.ActiveDocument = new Document { ProjectItem = project.ProjectItems[0], TextDocument = new TextDocument { Selection = new TextSelection { Text = text, TopPoint = new VirtualPoint { Line = first } } } };
 				}
 
 				// Only a registered command is asked for its status, and only an enabled one runs.
