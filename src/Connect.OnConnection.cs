@@ -15,7 +15,7 @@ namespace JSLint.VS2010
 			_buildEvents.OnBuildBegin += buildEvents_OnBuildBegin;
 			_buildEvents.OnBuildProjConfigBegin += buildEvents_OnBuildProjConfigBegin;
 
-			object[] contextGUIDS = new object[] { };
+			object[] contextGUIDS = new object[0];
 			foreach (string name in new[] { "JSLintFile", "JSLintFragment", "JSLintOptions" })
 			{
 				try

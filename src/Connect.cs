@@ -15,6 +15,7 @@ namespace JSLint.VS2010
 		private AddIn _addIn;
 		private BuildEvents _buildEvents;
 		private vsBuildScope _buildScope;
+		private bool _solutionAnalyzed;
 
 		public Connect()
 		{
@@ -27,6 +28,7 @@ namespace JSLint.VS2010
 		void buildEvents_OnBuildBegin(vsBuildScope Scope, vsBuildAction Action)
 		{
 			_buildScope = Scope;
+			_solutionAnalyzed = false;
 		}
 
 		private void buildEvents_OnBuildProjConfigBegin(string Project, string ProjectConfig, string Platform, string SolutionConfig)
@@ -36,14 +38,15 @@ namespace JSLint.VS2010
 				return;
 			}
 
-			// For solution and batch scope the whole solution is analyzed on every
-			// project-configuration event, so each file can be reported once per project being
-			// built.
+			// For solution and batch scope the whole solution is analyzed on the first
+			// project-configuration event of the build only, so each file is reported once.
 			switch (_buildScope)
 			{
 				case vsBuildScope.vsBuildScopeSolution:
 				case vsBuildScope.vsBuildScopeBatch:
-					AnalyzeSolution();
+					if (!_solutionAnalyzed)
+						AnalyzeSolution();
+					_solutionAnalyzed = true;
 					break;
 				case vsBuildScope.vsBuildScopeProject:
 					Projects projects = _dte2.Solution.Projects;

@@ -7,7 +7,7 @@ namespace JSLint.VS2010
 	{
 		public static readonly string RootPath = Path.GetDirectoryName(typeof(Utility).Assembly.Location);
 		public static readonly string JSLintWshPath = GetFilename(@"jslint-wsh.js");
-		// What the script host reads: the system's encoding, without the byte order mark of Mono's UTF-8 default.
+		// The system's encoding, without the byte order mark that Mono's UTF-8 default writes.
 		public static readonly Encoding Encoding = Encoding.Default is UTF8Encoding ? new UTF8Encoding(false) : Encoding.Default;
 
 		public static string GetFilename(string name)

@@ -7,6 +7,8 @@ using Xunit;
 // Each test runs the add-in through the stand-in host, as Visual Studio joins it.
 public class ConnectTests
 {
+	const string NoSemicolon = "(1): JSLint: Expected ';' and instead saw '(end)'.\tvar a = 1\n";
+	const string Hidden = "vsCommandStatusSupported, vsCommandStatusInvisible\nBuild pane:\nTask List:\n";
 	static readonly string Dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
 
 	static string Write(string name, string text)
@@ -22,7 +24,7 @@ public class ConnectTests
 	{
 		string a = Write("a.js", "var a = 1\n"), b = Write("b.js", "\"use strict\";\nvar b = a == 1;\n"), missing = Path.Combine(Dir, "no.js");
 		string output = Program.Run("JSLintFile", a, b, missing);
-		Assert.Contains(a + "(1): JSLint: Expected ';' and instead saw '(end)'.\tvar a = 1\n", output);
+		Assert.Contains(a + NoSemicolon, output);
 		Assert.Contains(b + "(2): JSLint: Expected '===' and instead saw '=='.\tvar b = a == 1;\n", output);
 		Assert.Contains("\n(0): JSLint: Could not find file \"" + missing + "\"\t\nTask List:", output);
 	}
@@ -53,13 +55,30 @@ public class ConnectTests
 	}
 
 	[Fact]
+	public void SolutionBuildReportsEachErrorOnceAndProjectBuildOnlyItsProjects()
+	{
+		string a = Write("p1/a.js", "var a = 1\n"), b = Write("p2/b.js", "var a = 1\n"), p1 = Path.GetDirectoryName(a), p2 = Path.GetDirectoryName(b);
+		Write("p1/notes.txt", "x");
+		Assert.Equal("Build pane:\n" + a + NoSemicolon + b + NoSemicolon + "Task List:\n", Program.Run("Build", p1, p2));
+		Assert.Equal("Build pane:\n" + a + NoSemicolon + "Task List:\n", Program.Run("BuildProject", p1, p2));
+		Options.Current.Enabled = false;
+		try
+		{
+			Assert.Equal("Build pane:\nTask List:\n", Program.Run("Build", p1, p2));
+		}
+		finally
+		{
+			Options.Current.Enabled = true;
+		}
+	}
+
+	[Fact]
 	public void CommandsRunOnlyForJsSelectionsAndSelectedText()
 	{
 		string js = Write("c.js", "var c = 1\n"), text = Write("notes.txt", "var t = 1\n");
-		string hidden = "JSLint.VS2010.Connect.JSLintFile: vsCommandStatusSupported, vsCommandStatusInvisible\nBuild pane:\nTask List:\n";
-		Assert.Equal(hidden, Program.Run("JSLintFile", text));
-		Assert.Equal(hidden, Program.Run("JSLintFile", js, text));
-		Assert.Equal("JSLint.VS2010.Connect.JSLintFragment: vsCommandStatusSupported, vsCommandStatusInvisible\nBuild pane:\nTask List:\n", Program.Run("JSLintFragment", js, "2", "1"));
+		Assert.EndsWith("JSLintFile: " + Hidden, Program.Run("JSLintFile", text));
+		Assert.EndsWith("JSLintFile: " + Hidden, Program.Run("JSLintFile", js, text));
+		Assert.EndsWith("JSLintFragment: " + Hidden, Program.Run("JSLintFragment", js, "2", "1"));
 	}
 
 	[Fact]

@@ -1,5 +1,4 @@
-// Stand-in for the Visual Studio automation types (Extensibility, EnvDTE, EnvDTE80): the members that the add-in
-// calls, with their real names, parameter lists and enum values, as plain classes that keep what is put in.
+// Stand-in for the Visual Studio automation types that the add-in calls: real names, plain classes.
 using System;
 using System.Collections.Generic;
 
@@ -37,11 +36,10 @@ namespace EnvDTE
 
 	public class AddIn { public string ProgID; }
 	public class Command { public string Name; }
-	public class Commands : List<Command> { }
 	public class Events { public BuildEvents BuildEvents = new BuildEvents(); }
 	public class Solution { public Projects Projects = new Projects(); }
 	public class Project { public string UniqueName; public ProjectItems ProjectItems = new ProjectItems(); }
-	public class ProjectItem { public string Name; public string[] FileNames; public short FileCount { get { return (short)FileNames.Length; } } }
+	public class ProjectItem { public string Name; public string[] FileNames; public short FileCount = 1; }
 	public class TextDocument { public TextSelection Selection; }
 	public class TextSelection { public string Text; public VirtualPoint TopPoint; }
 	public class VirtualPoint { public int Line; }
@@ -75,16 +73,16 @@ namespace EnvDTE
 		}
 	}
 
-	// The pane and the list keep each entry as "FILE(LINE): DESCRIPTION".
+	// The pane and the list keep each entry as a line "FILE(LINE): DESCRIPTION".
 	public class OutputWindowPane : List<string>
 	{
 		public string Guid;
-		public void OutputTaskItemString(string Text, vsTaskPriority Priority, string SubCategory, vsTaskIcon Icon, string FileName, int Line, string Description, bool Force) { Add(FileName + "(" + Line + "): " + Description); }
+		public void OutputTaskItemString(string Text, vsTaskPriority Priority, string SubCategory, vsTaskIcon Icon, string FileName, int Line, string Description, bool Force) { Add(FileName + "(" + Line + "): " + Description + "\n"); }
 	}
 
 	public class TaskItems : List<string>
 	{
-		public void Add(string Category, string SubCategory, string Description, vsTaskPriority Priority, object Icon, bool Checkable, string File, int Line, bool CanUserDelete, bool FlushItem) { Add(File + "(" + Line + "): " + Description); }
+		public void Add(string Category, string SubCategory, string Description, vsTaskPriority Priority, object Icon, bool Checkable, string File, int Line, bool CanUserDelete, bool FlushItem) { Add(File + "(" + Line + "): " + Description + "\n"); }
 	}
 }
 
@@ -97,14 +95,14 @@ namespace EnvDTE80
 	public class DTE2
 	{
 		public Document ActiveDocument;
-		public Commands Commands = new Commands2();
+		public Commands2 Commands = new Commands2();
 		public Events Events = new Events();
 		public Solution Solution = new Solution();
 		public ToolWindows ToolWindows = new ToolWindows();
 		public Windows Windows = new Windows();
 	}
 
-	public class Commands2 : Commands
+	public class Commands2 : List<Command>
 	{
 		public Command AddNamedCommand2(AddIn AddInInstance, string Name, string ButtonText, string Tooltip, bool MSOButton, object Bitmap, ref object[] ContextUIGUIDs)
 		{

@@ -1,5 +1,4 @@
-// Stand-in for Visual Studio 2010, the host program: loads the add-in as Visual Studio does from an .AddIn file,
-// runs one command or build, then prints the Build pane's and the Task List's entries.
+// Stand-in for Visual Studio 2010: loads the add-in, runs a command or build, prints the Build pane and Task List.
 using System;
 using System.IO;
 using System.Linq;
@@ -68,7 +67,7 @@ namespace VisualStudio
 				if (Application.OpenForms.Count > 0)
 					Application.Run(Application.OpenForms[0]);
 			}
-			return output + "Build pane:\n" + string.Concat(buildPane.Select(entry => entry + "\n")) + "Task List:\n" + string.Concat(taskList.TaskItems.Select(entry => entry + "\n"));
+			return output + "Build pane:\n" + string.Concat(buildPane) + "Task List:\n" + string.Concat(taskList.TaskItems);
 		}
 
 		static Project NewProject(string uniqueName, string[] files)
