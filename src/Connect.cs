@@ -59,7 +59,7 @@ namespace JSLint.VS2010
 						// object is looked up by comparing names.
 						if (proj.UniqueName.Equals(Project))
 						{
-							AnalyzeProject(proj);
+							AnalyzeProject(proj.ProjectItems);
 							break;
 						}
 					}
@@ -87,23 +87,24 @@ namespace JSLint.VS2010
 			Projects projects = _dte2.Solution.Projects;
 			for (int i = 1; i <= projects.Count; i++)
 			{
-				AnalyzeProject(projects.Item(i));
+				AnalyzeProject(projects.Item(i).ProjectItems);
 			}
 		}
 
-		private void AnalyzeProject(Project proj)
+		private void AnalyzeProject(ProjectItems items)
 		{
-			ProjectItems items = proj.ProjectItems;
 			for (int i = 1; i <= items.Count; i++)
 			{
 				ProjectItem item = items.Item(i);
 
-				// Only top-level items ending in .js with exactly one file are analyzed; items
-				// inside folders are not visited.
+				// Only items ending in .js with exactly one file are analyzed; the items inside
+				// folders are visited too.
 				if (item.Name.EndsWith(".js", StringComparison.OrdinalIgnoreCase) && item.FileCount == 1)
 				{
 					AnalyzeFile(item.FileNames[0]);
 				}
+				if (item.ProjectItems != null)
+					AnalyzeProject(item.ProjectItems);
 			}
 		}
 
@@ -159,7 +160,7 @@ namespace JSLint.VS2010
 					return p;
 			}
 
-			// Returns null when no pane has that GUID, and the callers then dereference it.
+			// Returns null when no pane has that GUID, as before the first build.
 			return null;
 		}
 
@@ -169,9 +170,10 @@ namespace JSLint.VS2010
 			// source.
 			message = "JSLint: " + message + "\t" + evidence;
 
-			if (Options.Current.Warnings)
+			OutputWindowPane pane = Options.Current.Warnings ? GetOutputWindowPane() : null;
+			if (pane != null)
 			{
-				GetOutputWindowPane().OutputTaskItemString(evidence, vsTaskPriority.vsTaskPriorityMedium, "JSLint", vsTaskIcon.vsTaskIconSquiggle, filename, line, message, true);
+				pane.OutputTaskItemString(evidence, vsTaskPriority.vsTaskPriorityMedium, "JSLint", vsTaskIcon.vsTaskIconSquiggle, filename, line, message, true);
 			}
 			else
 			{
@@ -184,7 +186,7 @@ namespace JSLint.VS2010
 		{
 			// Only output-pane entries are cleared; task-list entries are left in place.
 			if (Options.Current.Warnings)
-				GetOutputWindowPane().Clear();
+				GetOutputWindowPane()?.Clear();
 		}
 
 		public void OnDisconnection(ext_DisconnectMode disconnectMode, ref Array custom)

@@ -79,7 +79,8 @@ namespace JSLint.VS2010
 					throw new ApplicationException("JSLint timeout.");
 				}
 				// Waits for the reader to finish so the list is complete before it is returned.
-				readDone.WaitOne(Timeout);
+				if (readDone.WaitOne(Timeout))
+					readDone.Close();
 			}
 			finally
 			{

@@ -26,19 +26,19 @@ public class ConnectTests
 		string output = Program.Run("JSLintFile", a, b, missing);
 		Assert.Contains(a + NoSemicolon, output);
 		Assert.Contains(b + "(2): JSLint: Expected '===' and instead saw '=='.\tvar b = a == 1;\n", output);
-		Assert.Contains("\n(0): JSLint: Could not find file \"" + missing + "\"\t\nTask List:", output);
+		Assert.EndsWith("\n(0): JSLint: Could not find file \"" + missing + "\"\t\n", output);
 	}
 
 	[Fact]
 	public void OptionsChooseTheListAndTheJSLintOptionsOfTheNextRun()
 	{
-		string file = Write("sloppy.js", "var f = function () {\n    return 1;\n};\n");
+		string file = Write("o/sloppy.js", "var f = function () {\n    return 1;\n};\n");
 		Options.Current.Warnings = false;
 		try
 		{
-			Assert.EndsWith("Build pane:\nTask List:\n" + file + "(2): JSLint: Missing 'use strict' statement.\t    return 1;\n", Program.Run("JSLintFile", file));
+			Assert.EndsWith("Build pane:\nTask List:\n" + file + "(2): JSLint: Missing 'use strict' statement.\t    return 1;\n", Program.Run("Build", Path.GetDirectoryName(file)));
 			Options.Current.JSLintOptions.Sloppy = true;
-			Assert.DoesNotContain("JSLint:", Program.Run("JSLintFile", file));
+			Assert.DoesNotContain("JSLint:", Program.Run("Build", Path.GetDirectoryName(file)));
 		}
 		finally
 		{
@@ -57,7 +57,7 @@ public class ConnectTests
 	[Fact]
 	public void SolutionBuildReportsEachErrorOnceAndProjectBuildOnlyItsProjects()
 	{
-		string a = Write("p1/a.js", "var a = 1\n"), b = Write("p2/b.js", "var a = 1\n"), p1 = Path.GetDirectoryName(a), p2 = Path.GetDirectoryName(b);
+		string a = Write("p1/a.js", "var a = 1\n"), b = Write("p2/lib/b.js", "var a = 1\n"), p1 = Path.GetDirectoryName(a), p2 = Path.GetDirectoryName(Path.GetDirectoryName(b));
 		Write("p1/notes.txt", "x");
 		Assert.Equal("Build pane:\n" + a + NoSemicolon + b + NoSemicolon + "Task List:\n", Program.Run("Build", p1, p2));
 		Assert.Equal("Build pane:\n" + a + NoSemicolon + "Task List:\n", Program.Run("BuildProject", p1, p2));

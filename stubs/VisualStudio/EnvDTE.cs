@@ -39,7 +39,7 @@ namespace EnvDTE
 	public class Events { public BuildEvents BuildEvents = new BuildEvents(); }
 	public class Solution { public Projects Projects = new Projects(); }
 	public class Project { public string UniqueName; public ProjectItems ProjectItems = new ProjectItems(); }
-	public class ProjectItem { public string Name; public string[] FileNames; public short FileCount = 1; }
+	public class ProjectItem { public string Name; public string[] FileNames; public short FileCount = 1; public ProjectItems ProjectItems = new ProjectItems(); }
 	public class TextDocument { public TextSelection Selection; }
 	public class TextSelection { public string Text; public VirtualPoint TopPoint; }
 	public class VirtualPoint { public int Line; }

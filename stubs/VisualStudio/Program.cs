@@ -24,7 +24,6 @@ namespace VisualStudio
 			OutputWindow outputWindow = new OutputWindow();
 			OutputWindowPane buildPane = new OutputWindowPane { Guid = "{1BD8A850-02D1-11D1-BEE7-00A0C913D1F8}" };
 			TaskList taskList = new TaskList();
-			outputWindow.OutputWindowPanes.Add(buildPane);
 			dte.Windows.Add(Constants.vsWindowKindOutput, new Window { Object = outputWindow });
 			dte.Windows.Add("{4A9B7E51-AA16-11D0-A8C5-00A0C921A4D2}", new Window { Object = taskList });
 
@@ -37,8 +36,10 @@ namespace VisualStudio
 			string output = "";
 			if (args[0].StartsWith("Build"))
 			{
+				// As in Visual Studio, the Build pane exists once a build has begun.
+				outputWindow.OutputWindowPanes.Add(buildPane);
 				foreach (string dir in names)
-					dte.Solution.Projects.Add(NewProject(dir, Directory.GetFiles(dir)));
+					dte.Solution.Projects.Add(NewProject(dir, Directory.GetFileSystemEntries(dir)));
 				bool solution = args[0] == "Build";
 				dte.Events.BuildEvents.Build(solution ? vsBuildScope.vsBuildScopeSolution : vsBuildScope.vsBuildScopeProject, dte.Solution.Projects.Take(solution ? names.Length : 1));
 			}
@@ -73,8 +74,16 @@ namespace VisualStudio
 		static Project NewProject(string uniqueName, string[] files)
 		{
 			Project project = new Project { UniqueName = uniqueName };
-			project.ProjectItems.AddRange(files.Select(file => new ProjectItem { Name = Path.GetFileName(file), FileNames = new[] { Path.GetFullPath(file) } }));
+			project.ProjectItems.AddRange(files.Select(NewItem));
 			return project;
+		}
+
+		static ProjectItem NewItem(string file)
+		{
+			ProjectItem item = new ProjectItem { Name = Path.GetFileName(file), FileNames = new[] { Path.GetFullPath(file) } };
+			if (Directory.Exists(file))
+				item.ProjectItems.AddRange(Directory.GetFileSystemEntries(file).Select(NewItem));
+			return item;
 		}
 	}
 }
