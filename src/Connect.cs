@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Runtime.InteropServices;
-using System.Windows;
-using System.Windows.Forms;
 using EnvDTE;
 using EnvDTE80;
 using Extensibility;
