@@ -69,7 +69,7 @@ namespace JSLint.VS2010
 		{
 			get
 			{
-				UIHierarchy solutionExplorer = (UIHierarchy)_dte2.ToolWindows.GetToolWindow("{3AE79031-E1BC-11D0-8F78-00A0C9110057}");
+				UIHierarchy solutionExplorer = (UIHierarchy)_dte2.ToolWindows.GetToolWindow(Constants.vsWindowKindSolutionExplorer);
 				return (Array)solutionExplorer.SelectedItems;
 			}
 		}
@@ -174,7 +174,7 @@ namespace JSLint.VS2010
 			}
 			else
 			{
-				TaskList tasklist = (TaskList)_dte2.Windows.Item("{4A9B7E51-AA16-11D0-A8C5-00A0C921A4D2}").Object;
+				TaskList tasklist = (TaskList)_dte2.Windows.Item(Constants.vsWindowKindTaskList).Object;
 				tasklist.TaskItems.Add("JSLint", evidence, message, vsTaskPriority.vsTaskPriorityHigh, null, true, filename, line, true, true);
 			}
 		}

@@ -25,7 +25,7 @@ namespace EnvDTE
 	public enum vsBuildAction { vsBuildActionBuild = 1 }
 	public enum vsTaskPriority { vsTaskPriorityMedium = 2, vsTaskPriorityHigh }
 	public enum vsTaskIcon { vsTaskIconSquiggle = 2 }
-	public abstract class Constants { public const string vsWindowKindOutput = "{34E76E81-EE4A-11D0-AE2E-00A0C90FFFC3}"; }
+	public abstract class Constants { public const string vsWindowKindOutput = "{34E76E81-EE4A-11D0-AE2E-00A0C90FFFC3}", vsWindowKindSolutionExplorer = "{3AE79031-E1BC-11D0-8F78-00A0C9110057}", vsWindowKindTaskList = "{4A9B7E51-AA16-11D0-A8C5-00A0C921A4D2}"; }
 
 	// The automation collections are 1-based.
 	public class Collection<T> : List<T> { public T Item(object index) { return this[(int)index - 1]; } }

@@ -25,7 +25,7 @@ namespace VisualStudio
 			OutputWindowPane buildPane = new OutputWindowPane { Guid = "{1BD8A850-02D1-11D1-BEE7-00A0C913D1F8}" };
 			TaskList taskList = new TaskList();
 			dte.Windows.Add(Constants.vsWindowKindOutput, new Window { Object = outputWindow });
-			dte.Windows.Add("{4A9B7E51-AA16-11D0-A8C5-00A0C921A4D2}", new Window { Object = taskList });
+			dte.Windows.Add(Constants.vsWindowKindTaskList, new Window { Object = taskList });
 
 			AddIn addIn = new AddIn { ProgID = "JSLint.VS2010.Connect" };
 			object connect = Assembly.LoadFrom(Path.Combine(Path.GetDirectoryName(typeof(Program).Assembly.Location), "JSLint.VS2010.dll")).CreateInstance(addIn.ProgID);
@@ -47,7 +47,7 @@ namespace VisualStudio
 			{
 				bool fragment = args[0] == "JSLintFragment";
 				Project project = NewProject("", fragment ? names.Take(1).ToArray() : names);
-				dte.ToolWindows.Add("{3AE79031-E1BC-11D0-8F78-00A0C9110057}", new UIHierarchy { SelectedItems = project.ProjectItems.Select(item => new UIHierarchyItem { Name = item.Name, Object = item }).ToArray() });
+				dte.ToolWindows.Add(Constants.vsWindowKindSolutionExplorer, new UIHierarchy { SelectedItems = project.ProjectItems.Select(item => new UIHierarchyItem { Name = item.Name, Object = item }).ToArray() });
 				if (fragment)
 				{
 					int first = int.Parse(names[1]);
